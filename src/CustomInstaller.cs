@@ -1,0 +1,94 @@
+using System;
+using System.Collections;
+using System.Configuration.Install;
+using System.ComponentModel;
+
+namespace HgWinInstaller
+{
+    [RunInstaller(true)]
+    public partial class CustomInstaller : Installer
+    {
+        public CustomInstaller()
+        {
+            InitializeComponent();
+        }
+
+        // Override Install method.
+        public override void Install(IDictionary stateSaver)
+        {
+            base.Install(stateSaver);
+
+            String target = Context.Parameters["ci_path"];
+            Boolean allusers = false;
+            // ci_allusers selects Machine PATH only when it parses to exactly 1; absent,
+            // non-numeric or any other number means User.
+            if (Context.Parameters.ContainsKey("ci_allusers"))
+            {
+                int temp = 0;
+                if (int.TryParse(Context.Parameters["ci_allusers"], out temp))
+                {
+                    allusers = (temp == 1);
+                }
+            }
+            EnvironmentVariableTarget pathRoot = allusers ? EnvironmentVariableTarget.Machine : EnvironmentVariableTarget.User;
+
+            String oldpath = System.Environment.GetEnvironmentVariable("PATH", pathRoot);
+
+            // The PATH read above still happens when ci_path is missing or empty; nothing is
+            // written then.
+            if (String.IsNullOrEmpty(target)) return;
+            // Substring match, not a per-entry check: an existing entry that merely contains
+            // target (e.g. target "C:\Hg" inside "C:\Hg2") also skips the append.
+            if ((oldpath != null) && (oldpath.Contains(target))) return;
+
+            String newpath;
+            if (String.IsNullOrEmpty(oldpath))
+            {
+                newpath = target;
+            }
+            else if (oldpath.EndsWith(";"))
+            {
+                newpath = oldpath + target;
+            }
+            else
+            {
+                newpath = oldpath + ";" + target;
+            }
+            System.Environment.SetEnvironmentVariable("PATH", newpath, pathRoot);
+        }
+        // Override Uninstall method.
+        public override void Uninstall(IDictionary savedState)
+        {
+            base.Uninstall(savedState);
+
+            String target = Context.Parameters["ci_path"];
+
+            Boolean allusers = false;
+            if (Context.Parameters.ContainsKey("ci_allusers"))
+            {
+                int temp = 0;
+                if (int.TryParse(Context.Parameters["ci_allusers"], out temp))
+                {
+                    allusers = (temp == 1);
+                }
+            }
+            EnvironmentVariableTarget pathRoot = allusers ? EnvironmentVariableTarget.Machine : EnvironmentVariableTarget.User;
+
+            String oldpath = System.Environment.GetEnvironmentVariable("PATH", pathRoot);
+
+            if (String.IsNullOrEmpty(oldpath)) return;
+            if (String.IsNullOrEmpty(target)) return;
+            if (oldpath.Contains(";" + target))
+            {
+                // Removes every ";"+target occurrence, including partial matches inside longer
+                // entries; a target sitting first in a longer PATH has no leading ";" and stays.
+                String newpath = oldpath.Replace(";" + target, "");
+                System.Environment.SetEnvironmentVariable("PATH", newpath, pathRoot);
+            }
+            else if (oldpath == target)
+            {
+                System.Environment.SetEnvironmentVariable("PATH", "", pathRoot);
+            }
+        }
+    }
+}
