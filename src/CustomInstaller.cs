@@ -37,9 +37,7 @@ namespace HgWinInstaller
             // The PATH read above still happens when ci_path is missing or empty; nothing is
             // written then.
             if (String.IsNullOrEmpty(target)) return;
-            // Substring match, not a per-entry check: an existing entry that merely contains
-            // target (e.g. target "C:\Hg" inside "C:\Hg2") also skips the append.
-            if ((oldpath != null) && (oldpath.Contains(target))) return;
+            if ((oldpath != null) && (Array.IndexOf(oldpath.Split(';'), target) >= 0)) return;
 
             String newpath;
             if (String.IsNullOrEmpty(oldpath))

@@ -29,6 +29,7 @@ namespace HgWinInstaller.Tests
         [InlineData(null, @"C:\Tool")]
         [InlineData(@"C:\A;", @"C:\A;C:\Tool")]
         [InlineData(@"C:\Tool;C:\A", @"C:\Tool;C:\A")]
+        [InlineData(@"C:\Tool2", @"C:\Tool2;C:\Tool")]
         public void InstallAddsToUserPath(String before, String after)
         {
             Run(before, null, @"/ci_path=C:\Tool");
