@@ -76,16 +76,12 @@ namespace HgWinInstaller
 
             if (String.IsNullOrEmpty(oldpath)) return;
             if (String.IsNullOrEmpty(target)) return;
-            if (oldpath.Contains(";" + target))
+            String[] entries = oldpath.Split(';');
+            String[] kept = Array.FindAll(entries, entry => entry != target);
+            if (kept.Length < entries.Length)
             {
-                // Removes every ";"+target occurrence, including partial matches inside longer
-                // entries; a target sitting first in a longer PATH has no leading ";" and stays.
-                String newpath = oldpath.Replace(";" + target, "");
+                String newpath = String.Join(";", kept);
                 System.Environment.SetEnvironmentVariable("PATH", newpath, pathRoot);
-            }
-            else if (oldpath == target)
-            {
-                System.Environment.SetEnvironmentVariable("PATH", "", pathRoot);
             }
         }
     }

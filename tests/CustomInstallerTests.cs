@@ -51,6 +51,8 @@ namespace HgWinInstaller.Tests
         [Theory]
         [InlineData(@"C:\A;C:\Tool", @"C:\A")]
         [InlineData(@"C:\Tool", null)]
+        [InlineData(@"C:\Tool;C:\A", @"C:\A")]
+        [InlineData(@"C:\A;C:\Tool2", @"C:\A;C:\Tool2")]
         public void UninstallTakesOffUserPath(String before, String after)
         {
             Run(before, @"C:\Tool", @"/ci_path=C:\Tool", "/u");
